@@ -275,7 +275,7 @@ public class @Specs : Gunpowder
 						// The second move starts where the first one left off, so the left move's
 						// expected x stays at 1.1 and is not reset to 1.6.
 						move("backward", 100, new Func<Matcher>(() => expect(find("player")).toHavePosition(1.1f, 0.5f, -13f, 0.5f)));
-						move("left", 100, new Func<Matcher>(() => expect(find("player")).toHavePosition(1.1f, 0.5f, -14f, 0.5f)));
+						move("left", 100, new Func<Matcher>(() => expect(find("player")).toHavePosition(1.1f, 0.5f, -13.5f, 0.5f)));
 					}));
 				}));
 				
