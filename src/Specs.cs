@@ -3,10 +3,10 @@ using System;
 using System.Text.RegularExpressions;
 
 [Serializable]
-public class @Specs : Gunpowder
+public class Specs : Gunpowder
 {
 	// Always make a constructor!
-	public @Specs() {}
+	public Specs() {}
 		
 	// The magic happens in here -- the "gunpowder" method runs *all* of your tests
 	// and gives you the results.
@@ -329,8 +329,8 @@ public class @Specs : Gunpowder
 					// This runs once, when the context is declared and not per spec, so these are
 					// the positions the scene starts with. They work as the reference for the
 					// reset check below.
-					var box__position = ((GameObject)find("box").gameObject()).transform.position; 
-					var ball__position = ((GameObject)find("ball").gameObject()).transform.position;
+					var boxPosition = ((GameObject)find("box").gameObject()).transform.position; 
+					var ballPosition = ((GameObject)find("ball").gameObject()).transform.position;
 					
 					it("moves the objects", new Action(delegate()
 					{
@@ -343,8 +343,8 @@ public class @Specs : Gunpowder
 					// meaningless.
 					it("resets the objects", new Action(delegate()
 					{
-						expect(find("box")).toHavePosition(box__position.x, box__position.y, box__position.z);
-						expect(find("ball")).toHavePosition(ball__position.x, ball__position.y, ball__position.z);
+						expect(find("box")).toHavePosition(boxPosition.x, boxPosition.y, boxPosition.z);
+						expect(find("ball")).toHavePosition(ballPosition.x, ballPosition.y, ballPosition.z);
 					}));
 				}));
 			}));
@@ -355,59 +355,59 @@ public class @Specs : Gunpowder
 				// The count is captured by every hook and spec below and is never reset. Each
 				// expected value depends on how many specs have run so far in this block,
 				// including the nested ones.
-				int @count = 0;
-				beforeEach(new Func<int>(() => @count++));
+				int count = 0;
+				beforeEach(new Func<int>(() => count++));
 				
-				it("increments the number", new Func<Matcher>(() => expect(@count).toEqual(1)));				
-				// @count == 1 here
+				it("increments the number", new Func<Matcher>(() => expect(count).toEqual(1)));				
+				// count == 1 here
 				
 				describe("nested beforeEach", new Action(delegate()
 				{
-					beforeEach(new Func<int>(() => @count--));
+					beforeEach(new Func<int>(() => count--));
 					
 					// The outer hook raises the count to 2 and this nested hook lowers it back to
 					// 1, so the net change per nested spec is zero.
-					it("increments and decrements the number", new Func<Matcher>(() => expect(@count).toEqual(1)));
-					// @count == 1 here
+					it("increments and decrements the number", new Func<Matcher>(() => expect(count).toEqual(1)));
+					// count == 1 here
 				}));
 				
-				// @count == 1 here
+				// count == 1 here
 				
-				it("increments the number again", new Func<Matcher>(() => expect(@count).toEqual(2)));
+				it("increments the number again", new Func<Matcher>(() => expect(count).toEqual(2)));
 				// The count goes up once for "increments the number", once for the nested spec (+1
 				// then -1), and once for "again". That gives 2, and this spec takes it to 3.
-				it("increments the number yet again", new Func<Matcher>(() => expect(@count).toEqual(3)));
+				it("increments the number yet again", new Func<Matcher>(() => expect(count).toEqual(3)));
 			}));
 			
 			describe("afterEach", new Action(delegate()
 			{
 				// This count starts at 3 and after-hooks change it only after a spec finishes. So
 				// the first spec still sees 3.
-				int @count = 3;
-				afterEach(new Func<int>(() => @count--));
+				int count = 3;
+				afterEach(new Func<int>(() => count--));
 				
-				it("does not change the number", new Func<Matcher>(() => expect(@count).toEqual(3)));
-				// @count == 3 here
+				it("does not change the number", new Func<Matcher>(() => expect(count).toEqual(3)));
+				// count == 3 here
 				
 				describe("nested afterEach", new Action(delegate()
 				{
-					afterEach(new Func<int>(() => @count++));
+					afterEach(new Func<int>(() => count++));
 					
 					// The outer after-hook has already run once, after "does not change the
 					// number", which leaves 2.
-					it("decrements the number", new Func<Matcher>(() => expect(@count).toEqual(2)));					
+					it("decrements the number", new Func<Matcher>(() => expect(count).toEqual(2)));					
 					// After the previous spec both after-hooks ran, -1 and +1, so the count is
 					// still 2.
-					it("increments and decrements the number", new Func<Matcher>(() => expect(@count).toEqual(2)));					
-					// @count == 2 here
+					it("increments and decrements the number", new Func<Matcher>(() => expect(count).toEqual(2)));					
+					// count == 2 here
 				}));
 				
-				// @count == 2 here
+				// count == 2 here
 				
-				it("decrements the number again", new Func<Matcher>(() => expect(@count).toEqual(2)));
+				it("decrements the number again", new Func<Matcher>(() => expect(count).toEqual(2)));
 				// The count is 2 after the nested block. "decrements the number again" sees 2,
 				// then its after-hook lowers it, so this spec sees 1.
-				it("decrements the number yet again", new Func<Matcher>(() => expect(@count).toEqual(1)));
+				it("decrements the number yet again", new Func<Matcher>(() => expect(count).toEqual(1)));
 			}));
 		}));
 	}
