@@ -194,27 +194,23 @@ public class Specs : Gunpowder
 				{
 					it("is visible", new Action(delegate()
 					{
-						bool @ball__visibility_state = true;
 						GameObject go1 = (GameObject)find("ball").gameObject();
-						go1.renderer.enabled = @ball__visibility_state;
+						go1.renderer.enabled = true;
 						expect(match(find("ball")).toBeVisible()).toPass();
 						
-						bool @ball__visibility_state1 = false;
 						GameObject go2 = (GameObject)find("ball").gameObject();
-						go2.renderer.enabled = @ball__visibility_state1;
+						go2.renderer.enabled = false;
 						expect(match(find("ball")).toBeVisible()).toFail();
 					}));
 					
 					it("is not visible", new Action(delegate()
 					{
-						bool @ball__visibility_state = false;
 						GameObject go1 = (GameObject)find("ball").gameObject();
-						go1.renderer.enabled = @ball__visibility_state;
+						go1.renderer.enabled = false;
 						expect(match(find("ball")).not().toBeVisible()).toPass();
 						
-						bool @ball__visibility_state1 = true;
 						GameObject go2 = (GameObject)find("ball").gameObject();
-						go2.renderer.enabled = @ball__visibility_state1;
+						go2.renderer.enabled = true;
 						expect(match(find("ball")).not().toBeVisible()).toFail();
 					}));
 				}));
@@ -223,27 +219,23 @@ public class Specs : Gunpowder
 				{
 					it("is hidden", new Action(delegate()
 					{
-						bool @ball__visibility_state = false;
 						GameObject go1 = (GameObject)find("box").gameObject();
-						go1.renderer.enabled = @ball__visibility_state;
+						go1.renderer.enabled = false;
 						expect(match(find("box")).toBeHidden()).toPass();
 						
-						bool @ball__visibility_state1 = true;
 						GameObject go2 = (GameObject)find("box").gameObject();
-						go2.renderer.enabled = @ball__visibility_state1;
+						go2.renderer.enabled = true;
 						expect(match(find("box")).toBeHidden()).toFail();
 					}));
 					
 					it("is not hidden", new Action(delegate()
 					{
-						bool @ball__visibility_state = true;
 						GameObject go1 = (GameObject)find("box").gameObject();
-						go1.renderer.enabled = @ball__visibility_state;
+						go1.renderer.enabled = true;
 						expect(match(find("box")).not().toBeHidden()).toPass();
 						
-						bool @ball__visibility_state1 = false;
 						GameObject go2 = (GameObject)find("box").gameObject();
-						go2.renderer.enabled = @ball__visibility_state1;
+						go2.renderer.enabled = false;
 						expect(match(find("box")).not().toBeHidden()).toFail();
 					}));
 				}));
