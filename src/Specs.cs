@@ -169,7 +169,7 @@ public class Specs : Gunpowder
 				{
 					it("has the correct position", new Action(delegate()
 					{					
-						GameObject go = (GameObject)find("box").gameObject();
+						GameObject go = find("box").gameObject();
 						Vector3 v = new Vector3(1, 2, 3);
 						go.transform.position = v;
 						
@@ -181,7 +181,7 @@ public class Specs : Gunpowder
 					
 					it("does not have the correct position", new Action(delegate()					
 					{
-						GameObject go1 = (GameObject)find("box").gameObject();
+						GameObject go1 = find("box").gameObject();
 						Vector3 v1 = new Vector3(1, 2, 3);
 						go1.transform.position = v1;
 						
@@ -194,22 +194,22 @@ public class Specs : Gunpowder
 				{
 					it("is visible", new Action(delegate()
 					{
-						GameObject go1 = (GameObject)find("ball").gameObject();
+						GameObject go1 = find("ball").gameObject();
 						go1.renderer.enabled = true;
 						expect(match(find("ball")).toBeVisible()).toPass();
 						
-						GameObject go2 = (GameObject)find("ball").gameObject();
+						GameObject go2 = find("ball").gameObject();
 						go2.renderer.enabled = false;
 						expect(match(find("ball")).toBeVisible()).toFail();
 					}));
 					
 					it("is not visible", new Action(delegate()
 					{
-						GameObject go1 = (GameObject)find("ball").gameObject();
+						GameObject go1 = find("ball").gameObject();
 						go1.renderer.enabled = false;
 						expect(match(find("ball")).not().toBeVisible()).toPass();
 						
-						GameObject go2 = (GameObject)find("ball").gameObject();
+						GameObject go2 = find("ball").gameObject();
 						go2.renderer.enabled = true;
 						expect(match(find("ball")).not().toBeVisible()).toFail();
 					}));
@@ -219,22 +219,22 @@ public class Specs : Gunpowder
 				{
 					it("is hidden", new Action(delegate()
 					{
-						GameObject go1 = (GameObject)find("box").gameObject();
+						GameObject go1 = find("box").gameObject();
 						go1.renderer.enabled = false;
 						expect(match(find("box")).toBeHidden()).toPass();
 						
-						GameObject go2 = (GameObject)find("box").gameObject();
+						GameObject go2 = find("box").gameObject();
 						go2.renderer.enabled = true;
 						expect(match(find("box")).toBeHidden()).toFail();
 					}));
 					
 					it("is not hidden", new Action(delegate()
 					{
-						GameObject go1 = (GameObject)find("box").gameObject();
+						GameObject go1 = find("box").gameObject();
 						go1.renderer.enabled = true;
 						expect(match(find("box")).not().toBeHidden()).toPass();
 						
-						GameObject go2 = (GameObject)find("box").gameObject();
+						GameObject go2 = find("box").gameObject();
 						go2.renderer.enabled = false;
 						expect(match(find("box")).not().toBeHidden()).toFail();
 					}));
@@ -296,9 +296,9 @@ public class Specs : Gunpowder
 					it("moves the object to the correct location", new Action(delegate()
 					{
 						find("ball").moveTo(0, 3, 2);
-						expect(((GameObject)find("ball").gameObject()).transform.position.x).toEqual(0);
-						expect(((GameObject)find("ball").gameObject()).transform.position.y).toEqual(3);
-						expect(((GameObject)find("ball").gameObject()).transform.position.z).toEqual(2);
+						expect(find("ball").gameObject().transform.position.x).toEqual(0);
+						expect(find("ball").gameObject().transform.position.y).toEqual(3);
+						expect(find("ball").gameObject().transform.position.z).toEqual(2);
 					}));
 				}));
 				
@@ -306,7 +306,7 @@ public class Specs : Gunpowder
 				{
 					it("waits the specified time then runs the callback", new Action(delegate()
 					{
-						((GameObject)find("cylinder").gameObject()).AddComponent(typeof(Rigidbody));
+						find("cylinder").gameObject().AddComponent(typeof(Rigidbody));
 						expect(find("plane")).toBeVisible();
 						waits(300, new Func<Matcher>(() => expect(find("plane")).toBeHidden()));
 					}));
@@ -321,8 +321,8 @@ public class Specs : Gunpowder
 					// This runs once, when the context is declared and not per spec, so these are
 					// the positions the scene starts with. They work as the reference for the
 					// reset check below.
-					var boxPosition = ((GameObject)find("box").gameObject()).transform.position; 
-					var ballPosition = ((GameObject)find("ball").gameObject()).transform.position;
+					var boxPosition = find("box").gameObject().transform.position; 
+					var ballPosition = find("ball").gameObject().transform.position;
 					
 					it("moves the objects", new Action(delegate()
 					{
